@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CountdownScript : MonoBehaviour {
+
+	public LobbyMasterScript lmScript;
+	
+	public void resume() {
+		lmScript.unFreezeAllP2();
+	}
+}
