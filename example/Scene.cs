@@ -164,7 +164,8 @@ public class Scene {
     // What the screen shows.
     public string Screen() {
         var camera = Camera.main;
-        var s = $"mode {lobby.currentMode}  laps {lobby.maxLapsText.text}  camera {camera.transform.position} size {camera.orthographicSize:0.#}";
+        var s = $"mode {lobby.currentMode}  camera {camera.transform.position} size {camera.orthographicSize:0.#}";
+        if (lobby.maxLapsText.gameObject.activeInHierarchy) s += $"  laps \"{lobby.maxLapsText.text}\"";
         if (lobby.countdown.gameObject.activeInHierarchy) s += $"  \"{lobby.countdown.text}\"";
         if (host.minigameText.gameObject.activeInHierarchy) s += $"  \"{host.minigameText.text}\"";
         if (GameObject.Find("Rope")?.GetComponent<RopeScript>() is RopeScript rope)
@@ -174,6 +175,7 @@ public class Scene {
                  $" at {p.transform.position} velocity {p.rig?.velocity} speed {p.speedMultiplier} failed {p.hasFailed}" +
                  $" bar {p.minigame2Block?.GetComponent<Minigame2BlockScript>().mask.value:0.00} feet {p.fScript.transform.rotation.z:0.00}" +
                  $" {string.Join(" ", p.anim.parameters.Select(a => a.Key + "=" + a.Value))}";
+            if (p.lobbyPanel.activeInHierarchy) s += $" leaving {p.sl.value:0.00}";
             if (p.resultImage.gameObject.activeInHierarchy) s += p.resultImage.sprite == p.winImage ? " won" : " failed";
         }
         return s;
