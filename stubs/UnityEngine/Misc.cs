@@ -5,9 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
     public enum KeyCode {
-        None, Backspace, Tab, Return, CapsLock, Space, Comma, Minus, Period, Slash, Semicolon, Quote, Equals, LeftBracket, Backslash,
+        None, Backspace, Tab, Return, CapsLock, Comma, Minus, Period, Slash, Semicolon, Quote, Equals, LeftBracket, Backslash,
         RightBracket, BackQuote, Insert, Delete, Home, End, PageUp, PageDown, UpArrow, DownArrow, LeftArrow, RightArrow, NumLock,
-        LeftControl, RightControl, LeftAlt, RightAlt, RightShift, LeftShift,
+        LeftControl, RightControl, LeftAlt, RightAlt,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
         KeypadPeriod, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter,
