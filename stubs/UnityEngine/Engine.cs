@@ -70,9 +70,7 @@ namespace UnityEngine {
         }
 
         static void Broadcast(GameObject self, string method, object arg) {
-            foreach (var go in self.Hierarchy().ToArray())
-                foreach (var c in go.components.ToArray())
-                    if (c is MonoBehaviour s) Call(s, method, arg);
+            foreach (var go in self.Hierarchy().ToArray()) go.SendMessage(method, arg);
         }
 
         internal static void Resume(MonoBehaviour owner, IEnumerator routine) {
