@@ -173,7 +173,7 @@ public class Scene {
         foreach (var p in Players) {
             s += $"\n  {p.bubbleText.text}: {p.myColor} ready {(p.readyText.color == Color.green ? "green" : "red")} lap {p.currentLap}/{p.maxLaps}" +
                  $" at {p.transform.position} velocity {p.rig?.velocity} speed {p.speedMultiplier} failed {p.hasFailed}" +
-                 $" bar {p.minigame2Block?.GetComponent<Minigame2BlockScript>().mask.value:0.00} feet {p.fScript.transform.rotation.z:0.00}" +
+                 $" bar {p.minigame2Block?.GetComponent<Minigame2BlockScript>().mask.value:0.00} feet {p.fScript.transform.rotation.eulerAngles.z:0}" +
                  $" {string.Join(" ", p.anim.parameters.Select(a => a.Key + "=" + a.Value))}";
             if (p.lobbyPanel.activeInHierarchy) s += $" leaving {p.sl.value:0.00}";
             if (p.resultImage.gameObject.activeInHierarchy) s += p.resultImage.sprite == p.winImage ? " won" : " failed";

@@ -46,6 +46,21 @@ namespace UnityEngine {
             return About(euler.y, 0, 1, 0) * About(euler.x, 1, 0, 0) * About(euler.z, 0, 0, 1);
         }
 
+        // The angles that Euler turns back into this rotation, each from 0 to 360.
+        public Vector3 eulerAngles {
+            get {
+                float Degrees(float radians) => (radians * 180f / MathF.PI + 360f) % 360f;
+                return new Vector3(Degrees(MathF.Asin(Math.Clamp(2 * (w * x - y * z), -1f, 1f))),
+                    Degrees(MathF.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y))),
+                    Degrees(MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z))));
+            }
+        }
+
+        public static Vector3 operator *(Quaternion q, Vector3 v) {
+            var t = (q * new Quaternion(v.x, v.y, v.z, 0)) * new Quaternion(-q.x, -q.y, -q.z, q.w);
+            return new Vector3(t.x, t.y, t.z);
+        }
+
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
             a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,

@@ -127,7 +127,12 @@ namespace UnityEngine {
 
         public Transform parent { get; internal set; }
         Vector3 origin => parent == null ? Vector3.zero : parent.position;
-        public Vector3 position { get => origin + localPosition; set => localPosition = value - origin; }
+        // A parent's rotation turns its children's positions; rotations themselves don't compound here.
+        Quaternion turn => parent == null ? Quaternion.identity : parent.rotation;
+        public Vector3 position {
+            get => origin + turn * localPosition;
+            set => localPosition = new Quaternion(-turn.x, -turn.y, -turn.z, turn.w) * (value - origin);
+        }
 
         public void SetParent(Transform p) {
             var world = position;
