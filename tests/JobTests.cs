@@ -107,7 +107,13 @@ public class JobTests {
         Assert.Equal(400, a.rig.velocity.x);
         Assert.True(a.isGrounded);
         Assert.Equal(true, a.anim.parameters["Grounded"]);
-        Assert.NotEqual(0, a.fScript.transform.rotation.z);
+        // At a ledge's edge, one foot over the drop, the feet tilt that way and settle there.
+        a.transform.position = new Vector3(-1095, 1035);
+        Play(scene, "wait 1");
+        var tilt = a.fScript.transform.rotation.eulerAngles.z;
+        Assert.InRange(tilt, 300, 355);
+        Play(scene, "wait 1");
+        Assert.Equal(tilt, a.fScript.transform.rotation.eulerAngles.z);
     }
 
     [Fact]

@@ -22,7 +22,7 @@ public class FeetScript : MonoBehaviour {
 	void Update () {
 		RaycastHit2D rh2dp1 = Physics2D.Raycast(p1.position, -Vector3.up , 5000f);
 		RaycastHit2D rh2dp2 = Physics2D.Raycast(p2.position, -Vector3.up , 5000f);
-		float rot = transform.rotation.z;
+		float rot = transform.rotation.eulerAngles.z;
 
 		if (rh2dp1.distance < 2000 && rh2dp2.distance < 2000) {
 
@@ -49,14 +49,14 @@ public class FeetScript : MonoBehaviour {
 		}
 		
 
-		if (rot < 300 && rot > 120) {
+		if (rot < 300 && rot > 180) {
 			 rot = 300;
 		}
-		else if (rot > 120) {
+		else if (rot > 120 && rot <= 180) {
 			 rot = 120;
 		}
 
-		transform.Rotate(new Vector3(0f, 0f, rot));
+		transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, rot));
 
 		if (rh2dp1.distance < 50 && rh2dp2.distance < 50) {
 			anim.SetBool("Grounded", true);
