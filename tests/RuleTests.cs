@@ -49,7 +49,8 @@ public class RuleTests {
 
     [Fact]
     public void UnreadyDuringTheCountdownStopsIt() {
-        var scene = Play(Lobby("A", "B"), "press A", "press A", "press B", "press B", "wait 1", "press A", "press A");
+        // C leaves during the countdown, which starts it again; then A stops it.
+        var scene = Play(Lobby("A", "B", "C"), "press A", "press A", "press B", "press B", "press C", "press C", "hold C 110", "press A", "press A");
         Assert.False(scene.lobby.countdown.gameObject.activeSelf);
         Play(scene, "wait 6");
         Assert.Equal(Mode.Lobby, scene.lobby.currentMode);

@@ -266,6 +266,7 @@ public class LobbyMasterScript : MonoBehaviour {
             }
         }
         if(readyCount == players.Count && players.Count > 0){
+            StopCoroutine(routine);
             routine = beginRace();
             StartCoroutine(routine);
         }else{
