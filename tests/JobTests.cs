@@ -71,6 +71,9 @@ public class JobTests {
         Assert.Null(scene.Player("A"));
         Play(scene, "wait 0.5", "press A");
         Assert.NotNull(scene.Player("A"));
+        // Rejoins go on taking colours past the 31st join.
+        for (int i = 0; i < 29; i++) Play(scene, "hold A 110", "wait 0.5", "press A");
+        Assert.NotNull(scene.Player("A"));
     }
 
     [Fact]

@@ -367,7 +367,7 @@ public class LobbyMasterScript : MonoBehaviour {
                 amountPlayers++;
                 usedColors++;
                 newPlayer.GetComponent<PlayerScript>().myKey = key;
-                newPlayer.GetComponent<PlayerScript>().myColor = colors[usedColors];
+                newPlayer.GetComponent<PlayerScript>().myColor = colors[usedColors % colors.Length];
                 newPlayer.GetComponent<PlayerScript>().maxLaps = currentMaxLaps;
             }
         }
