@@ -56,8 +56,10 @@ namespace UnityEngine {
             }
         }
 
+        internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+
         public static Vector3 operator *(Quaternion q, Vector3 v) {
-            var t = (q * new Quaternion(v.x, v.y, v.z, 0)) * new Quaternion(-q.x, -q.y, -q.z, q.w);
+            var t = (q * new Quaternion(v.x, v.y, v.z, 0)) * Inverse(q);
             return new Vector3(t.x, t.y, t.z);
         }
 

@@ -131,7 +131,7 @@ namespace UnityEngine {
         Quaternion turn => parent == null ? Quaternion.identity : parent.rotation;
         public Vector3 position {
             get => origin + turn * localPosition;
-            set => localPosition = new Quaternion(-turn.x, -turn.y, -turn.z, turn.w) * (value - origin);
+            set => localPosition = Quaternion.Inverse(turn) * (value - origin);
         }
 
         public void SetParent(Transform p) {
