@@ -12,12 +12,11 @@ public class PolygonScript : MonoBehaviour {
         Vector3[] vertices = new Vector3[points.Length];
         Vector2[] uvs = new Vector2[points.Length];
         int[] triangles = new int[(points.Length - 2) * 3];
-        int i = 0, j = 0;
+        int i = 0;
         while (i < points.Length) {
             vertices[i] = points[i].position;
             uvs[i] = new Vector2(points[i].position.x, points[i].position.z);
             i++;
-            j++;
         }
         int k = 0, l = 1;
         while (k < triangles.Length) {
