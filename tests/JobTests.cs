@@ -46,7 +46,7 @@ public class JobTests {
     static Vector3 Spawn => GameObject.Find("Spawn").transform.position;
 
     [Fact]
-    public void J01_JoinTheLobby() {
+    public void JoinTheLobby() {
         var scene = Lobby("A", "B");
         PlayerScript a = scene.Player("A"), b = scene.Player("B");
         Assert.Equal("a", a.bubbleText.text);
@@ -59,7 +59,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J02_LeaveTheLobby() {
+    public void LeaveTheLobby() {
         var scene = Play(Lobby("A", "B"), "hold A 50");
         var a = scene.Player("A");
         Assert.Equal(0.49f, a.sl.value, 3);
@@ -77,7 +77,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J03_ReadyAndCountdown() {
+    public void ReadyAndCountdown() {
         var scene = Play(Lobby("A", "B"), "press A", "press A");
         Assert.Equal(Color.green, scene.Player("A").readyText.color);
         Assert.Equal(Color.red, scene.Player("B").readyText.color);
@@ -93,14 +93,14 @@ public class JobTests {
     }
 
     [Fact]
-    public void J04_NumberOfLaps() {
+    public void NumberOfLaps() {
         var scene = Play(Lobby("A", "B"), "send LobbyMaster incrementMaxLaps 1");
         Assert.Equal("3", scene.lobby.maxLapsText.text);
         Assert.All(scene.Players, p => Assert.Equal(4, p.maxLaps));
     }
 
     [Fact]
-    public void J05_RunningAndJumping() {
+    public void RunningAndJumping() {
         var scene = Play(Race(1, "A", "B"), "touch A Map", "wait 0.1");
         var a = scene.Player("A");
         Assert.Equal(new Vector2(-400, 0), a.rig.velocity);
@@ -120,7 +120,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J06_LapsAndMinigameStart() {
+    public void LapsAndMinigameStart() {
         var scene = Race(3, "A", "B");
         Lap(scene, "A");
         Assert.Equal(2, scene.Player("A").currentLap);
@@ -131,7 +131,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J07_Minigame1JumpTheLaser() {
+    public void Minigame1JumpTheLaser() {
         var scene = Play(Minigame(Mode.Minigame1), "press A", "touch B Laser Test", "wait 0.1");
         Assert.Equal(new Vector2(0, 450), scene.Player("A").rig.velocity);
         Assert.False(scene.Player("A").hasFailed);
@@ -145,7 +145,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J08_Minigame2FillTheBar() {
+    public void Minigame2FillTheBar() {
         var scene = Play(Minigame(Mode.Minigame2), Enumerable.Repeat("press A", 4).Append("wait 1").ToArray());
         var block = scene.Player("A").minigame2Block.GetComponent<Minigame2BlockScript>();
         Assert.Equal("a", block.letter.text);
@@ -156,7 +156,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J09_MinigameEndAndRestart() {
+    public void MinigameEndAndRestart() {
         var scene = Play(Minigame(Mode.Minigame1), "touch B Laser Test", "wait 0.1", "leave B Laser Test", "send MinigameHost endMiniGame");
         PlayerScript a = scene.Player("A"), b = scene.Player("B");
         Assert.Equal(Mode.Race, scene.lobby.currentMode);
@@ -175,7 +175,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J10_FinishAndPodium() {
+    public void FinishAndPodium() {
         var output = new StringWriter();
         var console = System.Console.Out;
         System.Console.SetOut(output);
@@ -194,7 +194,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J11_NewMatch() {
+    public void NewMatch() {
         var scene = Play(Podium("A", "B"), "press A", "wait 3");
         Assert.Equal(Mode.Lobby, scene.lobby.currentMode);
         Assert.All(scene.Players, p => Assert.False(p.ready));
@@ -203,7 +203,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J12_Camera() {
+    public void CameraFollowsThePlayers() {
         var scene = Lobby("A", "B");
         Assert.Equal(-450, Camera.main.transform.position.x, 0);
         Assert.Equal(500, Camera.main.orthographicSize);
@@ -215,7 +215,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J13_MapPolygons() {
+    public void MapPolygons() {
         new Scene(1);
         var map = GameObject.Find("Map").GetComponent<PolygonScript>();
         var mesh = map.GetComponent<MeshFilter>().mesh;
@@ -228,7 +228,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J14_UIHelpers() {
+    public void UIHelpers() {
         var scene = Lobby("A");
         Assert.Equal(scene.Player("A").transform.position, GameObject.Find("Handle").transform.position);
         Assert.Equal(1, GameObject.Find("CheckPoint").GetComponent<CheckPointScript>().checkPointNumber);
