@@ -148,7 +148,6 @@ namespace UnityEngine {
         }
 
         public int GetSiblingIndex() => parent.children.IndexOf(this);
-        public void Rotate(Vector3 eulers) => rotation = rotation * Quaternion.Euler(eulers);
     }
 
     public class RectTransform : Transform { }
